@@ -1,21 +1,8 @@
 namespace Agilent.Telvelor.Licensing
 {
     using System;
-    using System.Resources;
-    using System.Runtime;
-    using System.Runtime.CompilerServices;
-    using System.Runtime.ConstrainedExecution;
-    using System.Runtime.ExceptionServices;
     using System.Runtime.InteropServices;
-    using System.Runtime.Remoting;
-    using System.Runtime.Remoting.Lifetime;
     using System.Runtime.Serialization;
-    using System.Runtime.Versioning;
-    using System.Security;
-    using System.Security.Permissions;
-    using System.Security.Policy;
-    using System.Timers;
-    using Agilent.Telvelor.Licensing;
 
     [Serializable]
     public class TelvelorLicenseException : ApplicationException, ISerializable
